@@ -32,9 +32,10 @@ if (charID == -1)
 }
 else
 {
-    for (int facet = 1; ai.GetFacetValueXML(facet, charID) != -1; facet++)
+    float value;
+    for (int facet = 1; (value = ai.GetFacetValueXML(facet, charID)) != -1; facet++)
     {
-        Console.WriteLine("  facet " + facet + ": " + ai.GetFacetValueXML(facet, charID));
+        Console.WriteLine("  facet " + facet + ": " + value);
     }
     int[] idFacet = null;
     int[] idPlayer = null;
