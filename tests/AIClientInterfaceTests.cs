@@ -21,6 +21,7 @@ public class AIClientInterfaceTests : IDisposable
             File.Copy(file, Path.Combine(tables, Path.GetFileName(file)));
         }
         Application.dataPath = dataPath;
+        Application.persistentDataPath = dataPath;
         ai.Init();
     }
 
@@ -46,6 +47,8 @@ public class AIClientInterfaceTests : IDisposable
     [Fact]
     public void RegisteringAPlayerAddsItOnceAndListsIt()
     {
+        string shippedPlayers = Path.Combine(dataPath, "Resources", "Tables", "xmltblPlayers.xml");
+        string shipped = File.ReadAllText(shippedPlayers);
         ai.SetPlayerNameXML("Cleo");
         ai.SetPlayerNameXML("Cleo");
 
@@ -55,7 +58,14 @@ public class AIClientInterfaceTests : IDisposable
         Assert.Equal(new[] { 1, 2, 3 }, ids);
         Assert.Equal(new[] { "Ada", "Ben", "Cleo" }, names);
         Assert.Equal(3, ai.GetPlayerIDXML("Cleo"));
-        Assert.DoesNotContain("Cleo", File.ReadAllText(Path.Combine(dataPath, "Resources", "Tables", "xmltblPlayers.xml")));
+        // A built game's Resources can't be written: the shipped table stays as it is.
+        Assert.Equal(shipped, File.ReadAllText(shippedPlayers));
+        Assert.DoesNotContain("Cleo", File.ReadAllText(Path.Combine(dataPath, "xmltblPlayers.xml")));
+
+        // The first player goes into an empty table.
+        File.WriteAllText(Path.Combine(dataPath, "xmltblPlayers.xml"), new xmlDBInterface().encryptData("<tblPlayers />"));
+        ai.SetPlayerNameXML("Dara");
+        Assert.Equal(1, ai.GetPlayerIDXML("Dara"));
     }
 
     [Fact]

@@ -42,8 +42,7 @@ namespace TaiPE_Lib
         {
             int plyrID = -1;
 
-            TextAsset xmlFile = Resources.Load("Tables/xmltblPlayers") as TextAsset;
-            string sEncName = decryptData(xmlFile.text);
+            string sEncName = decryptData(LoadPlayersTable());
 
             xmlDoc.LoadXml(sEncName);
             XmlNodeList xmlPlayers = xmlDoc.GetElementsByTagName("Player");
@@ -89,8 +88,7 @@ namespace TaiPE_Lib
 
         public void GetAllPlayerInfo(ref int[] playerIDs, ref string[] playerNames)
         {
-            TextAsset xmlFile = Resources.Load("Tables/xmltblPlayers") as TextAsset;
-            string sEncName = decryptData(xmlFile.text);
+            string sEncName = decryptData(LoadPlayersTable());
 
             xmlDoc.LoadXml(sEncName);
             XmlNodeList xmlAllPlayerData = xmlDoc.GetElementsByTagName("Player");
@@ -150,8 +148,7 @@ namespace TaiPE_Lib
         {
             bool boolExists = false;
             bool result = false;
-            TextAsset xmlFile = Resources.Load("Tables/xmltblPlayers") as TextAsset;
-            string sEncName = decryptData(xmlFile.text);
+            string sEncName = decryptData(LoadPlayersTable());
             XElement xmlAllPlayers;
             using (StringReader reader = new StringReader(sEncName))
                 xmlAllPlayers = XElement.Load(reader);
@@ -168,7 +165,7 @@ namespace TaiPE_Lib
 
             if (!boolExists)
             {
-                int maxID = xmlAllPlayers.Descendants("Player").Max(x => (int)x.Attribute("ID")) + 1;
+                int maxID = (xmlAllPlayers.Descendants("Player").Max(x => (int?)x.Attribute("ID")) ?? 0) + 1;
                 XDocument playerDoc;
                 using (StringReader read = new StringReader(sEncName))
                     playerDoc = XDocument.Load(read);
@@ -179,11 +176,23 @@ namespace TaiPE_Lib
                 playerDoc.Element("tblPlayers").Add(newPlayer);
 
                 sEncName = encryptData(playerDoc.ToString());
-                File.WriteAllText(Application.dataPath + "/Resources/Tables/xmltblPlayers.xml", sEncName);
+                File.WriteAllText(Application.persistentDataPath + "/xmltblPlayers.xml", sEncName);
                 result = true;
             }
 
             return result;
+        }
+
+        // The players' table as last written, else as shipped: a built game's Resources can't be written.
+        private string LoadPlayersTable()
+        {
+            string playersFile = Application.persistentDataPath + "/xmltblPlayers.xml";
+            if (File.Exists(playersFile))
+            {
+                return File.ReadAllText(playersFile);
+            }
+            TextAsset xmlFile = Resources.Load("Tables/xmltblPlayers") as TextAsset;
+            return xmlFile.text;
         }
 
         public string encryptData(string toEncrypt)

@@ -15,8 +15,9 @@ namespace UnityEngine
 
     public static class Application
     {
-        // Defaults to the running program's folder; a caller can point it elsewhere.
+        // Both default to the running program's folder; a caller can point them elsewhere.
         public static string dataPath = AppContext.BaseDirectory.TrimEnd('/', '\\');
+        public static string persistentDataPath = dataPath;
     }
 
     public static class Resources
