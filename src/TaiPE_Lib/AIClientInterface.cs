@@ -51,7 +51,7 @@ namespace TaiPE_Lib
 
         public void SetPlayerNameXML(string playerName)
         {
-            bool result = myXMLDB.SetPlayerName(playerName);
+            myXMLDB.SetPlayerName(playerName);
         }
         public float GetFacetValueXML(int facetID, int charID)
         {

@@ -125,7 +125,7 @@ namespace TaiPE_Lib
                 float[] tempValue = new float[xmlAllPlayerValues.Descendants("idPlayerValues").Count()];
 
                     int ii = 0;
-                    foreach (XElement idPlayerValues in xmlAllPlayerValues.Descendants("idPlayerValues").Select(idPlayerValues => idPlayerValues))
+                    foreach (XElement idPlayerValues in xmlAllPlayerValues.Descendants("idPlayerValues"))
                     {
                         tempIdFacet[ii] = Convert.ToInt32(idPlayerValues.Element("idFacet").Value);
                         tempPlayerID[ii] = Convert.ToInt32(idPlayerValues.Element("idPlayer").Value);
