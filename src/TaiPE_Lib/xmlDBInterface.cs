@@ -22,9 +22,9 @@ namespace TaiPE_Lib
             int charID = -1;
 
             TextAsset xmlFile = Resources.Load("Tables/xmltblCharacter") as TextAsset;
-            string sEncName = decryptData(xmlFile.text);
+            string xmlText = decryptData(xmlFile.text);
 
-            xmlDoc.LoadXml(sEncName);
+            xmlDoc.LoadXml(xmlText);
             XmlNodeList xmlCharacters = xmlDoc.GetElementsByTagName("Character");
             foreach (XmlNode n in xmlCharacters)
             {
@@ -42,9 +42,9 @@ namespace TaiPE_Lib
         {
             int plyrID = -1;
 
-            string sEncName = decryptData(LoadPlayersTable());
+            string xmlText = decryptData(LoadPlayersTable());
 
-            xmlDoc.LoadXml(sEncName);
+            xmlDoc.LoadXml(xmlText);
             XmlNodeList xmlPlayers = xmlDoc.GetElementsByTagName("Player");
 
             foreach (XmlNode n in xmlPlayers)
@@ -62,9 +62,9 @@ namespace TaiPE_Lib
             float returnValue = -1;
 
             TextAsset xmlFile = Resources.Load("Tables/xmltblValues") as TextAsset;
-            string sEncName = decryptData(xmlFile.text);
+            string xmlText = decryptData(xmlFile.text);
 
-            xmlDoc.LoadXml(sEncName);
+            xmlDoc.LoadXml(xmlText);
             XmlNodeList xmlAllValues = xmlDoc.GetElementsByTagName("idValues");
             foreach (XmlNode n in xmlAllValues)
             {
@@ -88,9 +88,9 @@ namespace TaiPE_Lib
 
         public void GetAllPlayerInfo(ref int[] playerIDs, ref string[] playerNames)
         {
-            string sEncName = decryptData(LoadPlayersTable());
+            string xmlText = decryptData(LoadPlayersTable());
 
-            xmlDoc.LoadXml(sEncName);
+            xmlDoc.LoadXml(xmlText);
             XmlNodeList xmlAllPlayerData = xmlDoc.GetElementsByTagName("Player");
             int count = xmlAllPlayerData.Count;
 
@@ -111,11 +111,11 @@ namespace TaiPE_Lib
         public int GetPlayerValues(string tableName, ref int[] idFacet, ref int[] PlayerID, ref float[] value)
         {
             TextAsset xmlFile = Resources.Load(tableName) as TextAsset;
-            string sEncName = decryptData(xmlFile.text);
+            string xmlText = decryptData(xmlFile.text);
 
             XElement xmlAllPlayerValues;
 
-            using (StringReader reader = new StringReader(sEncName))
+            using (StringReader reader = new StringReader(xmlText))
                 xmlAllPlayerValues = XElement.Load(reader);
 
             if (xmlAllPlayerValues.Descendants("idPlayerValues").Count() > 0)
@@ -148,9 +148,9 @@ namespace TaiPE_Lib
         {
             bool boolExists = false;
             bool result = false;
-            string sEncName = decryptData(LoadPlayersTable());
+            string xmlText = decryptData(LoadPlayersTable());
             XElement xmlAllPlayers;
-            using (StringReader reader = new StringReader(sEncName))
+            using (StringReader reader = new StringReader(xmlText))
                 xmlAllPlayers = XElement.Load(reader);
 
             var query = from Player in xmlAllPlayers.Descendants("Player")
@@ -167,7 +167,7 @@ namespace TaiPE_Lib
             {
                 int maxID = (xmlAllPlayers.Descendants("Player").Max(x => (int?)x.Attribute("ID")) ?? 0) + 1;
                 XDocument playerDoc;
-                using (StringReader read = new StringReader(sEncName))
+                using (StringReader read = new StringReader(xmlText))
                     playerDoc = XDocument.Load(read);
 
                 var newPlayer = new XElement("Player");
@@ -175,8 +175,8 @@ namespace TaiPE_Lib
                 newPlayer.Add(new XAttribute("Name", pName));
                 playerDoc.Element("tblPlayers").Add(newPlayer);
 
-                sEncName = encryptData(playerDoc.ToString());
-                File.WriteAllText(Application.persistentDataPath + "/xmltblPlayers.xml", sEncName);
+                xmlText = encryptData(playerDoc.ToString());
+                File.WriteAllText(Application.persistentDataPath + "/xmltblPlayers.xml", xmlText);
                 result = true;
             }
 
