@@ -63,9 +63,9 @@ namespace TaiPE_Lib
             return myXMLDB.GetCharacterID(charName);
         }
 
-        public int GetPlayerIDXML(string charName)
+        public int GetPlayerIDXML(string playerName)
         {
-            return myXMLDB.GetPlayerID(charName);
+            return myXMLDB.GetPlayerID(playerName);
         }
 
         public void GetAllPlayerInfoXML(ref int[] playerIDs, ref string[] playerNames)

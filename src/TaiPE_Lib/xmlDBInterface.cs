@@ -38,7 +38,7 @@ namespace TaiPE_Lib
             return charID;
         }
 
-        public int GetPlayerID(string charName)
+        public int GetPlayerID(string playerName)
         {
             int plyrID = -1;
 
@@ -49,7 +49,7 @@ namespace TaiPE_Lib
 
             foreach (XmlNode n in xmlPlayers)
             {
-                if (n.Attributes.GetNamedItem("Name").Value == charName)
+                if (n.Attributes.GetNamedItem("Name").Value == playerName)
                 {
                     plyrID = Convert.ToInt32(n.Attributes.GetNamedItem("ID").Value);
                 }
