@@ -176,20 +176,22 @@ namespace TaiPE_Lib
                 playerDoc.Element("tblPlayers").Add(newPlayer);
 
                 xmlText = encryptData(playerDoc.ToString());
-                File.WriteAllText(Application.persistentDataPath + "/xmltblPlayers.xml", xmlText);
+                File.WriteAllText(PlayersFile, xmlText);
                 result = true;
             }
 
             return result;
         }
 
-        // The players' table as last written, else as shipped: a built game's Resources can't be written.
+        // Where SetPlayerName keeps the players' table: a built game's Resources can't be written.
+        private static string PlayersFile => Application.persistentDataPath + "/xmltblPlayers.xml";
+
+        // The players' table as last written, else as shipped.
         private string LoadPlayersTable()
         {
-            string playersFile = Application.persistentDataPath + "/xmltblPlayers.xml";
-            if (File.Exists(playersFile))
+            if (File.Exists(PlayersFile))
             {
-                return File.ReadAllText(playersFile);
+                return File.ReadAllText(PlayersFile);
             }
             TextAsset xmlFile = Resources.Load("Tables/xmltblPlayers") as TextAsset;
             return xmlFile.text;
